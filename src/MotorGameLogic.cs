@@ -413,7 +413,7 @@ public class MotorGameLogic : MonoBehaviour
 			}
 			motorRaceData[motorId].showdistance = showdistance ;
 		}
-		else if(RaceType.GetCurrentRaceType()==RaceType.RACETYPE.TIME_TYPE &&  currentLap > (int)GameManager.lapNum-1 )
+		else if(RaceType.GetCurrentRaceType()==RaceType.RACETYPE.RACING_TYPE &&  currentLap > (int)GameManager.lapNum-1 )
 		{
 			motorId = currentMotorToRank[playerId];
 			GameManager.AllPlayer[playerId].motorBoatControlScripts.IsRaceFinish = true;

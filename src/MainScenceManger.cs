@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MainScenceManger : MonoBehaviour
+{
+	public static bool isNoResponse = false;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIPopUp : MonoBehaviour
+{
+	public static bool isPop = false;
+}
