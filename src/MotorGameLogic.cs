@@ -411,7 +411,7 @@ public class MotorGameLogic : MonoBehaviour
 				}
 				GameState.SetCurrentState(GameState.State.GAME_FINISH_BUFFER_STATE);
 			}
-			motorRaceData[motorId].showdistance = showdistance ;
+			motorRaceData[currentMotorToRank[playerId]].showdistance = showdistance ;
 		}
 		else if(RaceType.GetCurrentRaceType()==RaceType.RACETYPE.RACING_TYPE &&  currentLap > (int)GameManager.lapNum-1 )
 		{

@@ -192,16 +192,14 @@ public class RaceFinishTests
 		}
 		MotorGameLogic logic = Race.Start();
 		Race.Play(3f);
-		// the boats report every frame: a time is kept at the place the boat held before its report
-		for(int frame = 0; frame < 2; frame++)
-		{
-			logic.SetCarRaceProgress(0, 1, 2, 0f, 61.2f);
-			logic.SetCarRaceProgress(2, 1, 1, 0f, 70f);
-			logic.SetCarRaceProgress(1, 1, 5, 0f, 58f);
-		}
+		// each report moves the boat to another place: its time stays with it
+		logic.SetCarRaceProgress(0, 1, 2, 0f, 61.2f);
+		logic.SetCarRaceProgress(2, 1, 1, 0f, 70f);
+		logic.SetCarRaceProgress(1, 1, 5, 0f, 58f);
 		logic.SetCarRaceProgress(1, 2, 0, 0f, 59f);
 		Assert.True(GameManager.AllPlayer[2].isFinish);
 		Assert.Equal(2, GameManager.AllPlayer[2].rank);
+		Assert.Equal(70f, logic.motorRaceData[2].showdistance);
 
 		Race.Play(3f);
 		Assert.Equal(new[]{"Zo?", "Me", "Kai"}, logic.UIShowOnlineFinishName.Take(3).Select(row => row.guiText.text));
