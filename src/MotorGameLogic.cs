@@ -364,7 +364,7 @@ public class MotorGameLogic : MonoBehaviour
 	
 		motorRaceData[motorId].alreadyRecordTimeLap =motorRaceData[motorId].alreadyRecordTimeLap<currentLap? currentLap:motorRaceData[motorId].alreadyRecordTimeLap;
 		
-		Array.Sort(motorRaceData, (int)0, GameManager.numPlayers);
+		Array.Sort(motorRaceData, 0, GameManager.numPlayers);
 		
 		for(int j=0;j<6;j++)
 		{
@@ -375,7 +375,7 @@ public class MotorGameLogic : MonoBehaviour
 		// Set Online Finish State
 		if(GameMode.GetCurrentGameMode() == GameMode.GAMEMODE.ONLINE)
 		{
-			if(currentLap > (int)GameManager.lapNum - 1)
+			if(currentLap > GameManager.lapNum - 1)
 			{
 				motorId = currentMotorToRank[playerId];
 				if(!GameManager.AllPlayer[playerId].isFinish)
@@ -413,7 +413,7 @@ public class MotorGameLogic : MonoBehaviour
 			}
 			motorRaceData[currentMotorToRank[playerId]].showdistance = showdistance ;
 		}
-		else if(RaceType.GetCurrentRaceType()==RaceType.RACETYPE.RACING_TYPE &&  currentLap > (int)GameManager.lapNum-1 )
+		else if(RaceType.GetCurrentRaceType()==RaceType.RACETYPE.RACING_TYPE &&  currentLap > GameManager.lapNum-1 )
 		{
 			motorId = currentMotorToRank[playerId];
 			GameManager.AllPlayer[playerId].motorBoatControlScripts.IsRaceFinish = true;
@@ -497,14 +497,14 @@ public class MotorGameLogic : MonoBehaviour
 		}
 		else
 		{
-			playerLap = Mathf.Clamp(playerLap,0,(int)GameManager.lapNum);
+			playerLap = Mathf.Clamp(playerLap,0,GameManager.lapNum);
 			
-			ShowLapInfoNum.ShowNum((int)GameManager.lapNum,GameInUIShowNum.NumberAlignment.Left);
+			ShowLapInfoNum.ShowNum(GameManager.lapNum,GameInUIShowNum.NumberAlignment.Left);
 		}
 		ShowCurrentLapNum.ShowNum(playerLap,GameInUIShowNum.NumberAlignment.Right);
 				
 		ShowNowPositionNum.ShowNum(currentMotorToRank[GameManager.myID]+1,GameInUIShowNum.NumberAlignment.Right);		
-		ShowPositionInfoNum.ShowNum((int)GameManager.numPlayers,GameInUIShowNum.NumberAlignment.Left);
+		ShowPositionInfoNum.ShowNum(GameManager.numPlayers,GameInUIShowNum.NumberAlignment.Left);
 	}
 	
 	private string twozero="00";
@@ -547,11 +547,11 @@ public class MotorGameLogic : MonoBehaviour
 
 	    if((flashNum&1)==1)
 		{
-			lookMotorCamera.cullingMask &=  ~(1<<(motorLayer&0x1f));
+			lookMotorCamera.cullingMask &=  ~(1<<motorLayer);
 		}
 		else
 		{
-			lookMotorCamera.cullingMask |=  (1<<(motorLayer&0x1f));
+			lookMotorCamera.cullingMask |=  (1<<motorLayer);
 		}
 	}
 	
@@ -722,7 +722,7 @@ public class MotorGameLogic : MonoBehaviour
 	
 	void KonckoutPlayer()
 	{
-		int lastPlayerId = motorRaceData[(int)GameManager.numPlayers - 1].motorId;
+		int lastPlayerId = motorRaceData[GameManager.numPlayers - 1].motorId;
 		if(currentMotorToRank[lastPlayerId] == 0 || lastPlayerId == GameManager.myID)
 		{
 			GameManager.AllPlayer[lastPlayerId].motorBoatControlScripts.IsRaceFinish = true;
@@ -735,7 +735,7 @@ public class MotorGameLogic : MonoBehaviour
 					GameManager.AllPlayer[motorRaceData[i].motorId].motorBoatControlScripts.IsRaceFinish = true;
 					GameManager.AllPlayer[motorRaceData[i].motorId].motorBoatControlScripts.isAI = true;
 				}
-				finishValue = (float)currentMotorToRank[0];
+				finishValue = currentMotorToRank[0];
 				finishGradeValue = GetGrade(finishValue, false);
 				GameState.SetCurrentState(GameState.State.GAME_FINISH_BUFFER_STATE);
 			
@@ -750,7 +750,7 @@ public class MotorGameLogic : MonoBehaviour
 				GameManager.AllPlayer[0].motorBoatControlScripts.IsRaceFinish = true;
 				GameManager.AllPlayer[0].motorBoatControlScripts.isAI = true;
 				
-				finishValue = (float)currentMotorToRank[0];
+				finishValue = currentMotorToRank[0];
 				finishGradeValue = GetGrade(finishValue, false);
 				GameState.SetCurrentState(GameState.State.GAME_FINISH_BUFFER_STATE);
 			}
@@ -806,14 +806,14 @@ public class MotorGameLogic : MonoBehaviour
 	{
 		if(GameMode.GetCurrentGameMode() == GameMode.GAMEMODE.CAREER)
 		{
-			GameData.SaveLevelGrade(((int)GameManager.currentTopic), (int)GameManager.currentLevel, grade);
-			int tempValue = GameData.ReadLevelUnlock(((int)GameManager.currentTopic));
-			if(tempValue <= GameManager.currentLevel && GameManager.currentLevel+1 < GameManager.careerModeLevel[((int)GameManager.currentTopic)])
+			GameData.SaveLevelGrade(GameManager.currentTopic, GameManager.currentLevel, grade);
+			int tempValue = GameData.ReadLevelUnlock(GameManager.currentTopic);
+			if(tempValue <= GameManager.currentLevel && GameManager.currentLevel+1 < GameManager.careerModeLevel[GameManager.currentTopic])
 			{
-				GameData.SaveLevelUnlock(((int)GameManager.currentTopic), ((int)GameManager.currentLevel)+ 1);
+				GameData.SaveLevelUnlock(GameManager.currentTopic, GameManager.currentLevel + 1);
 			}
 			int tempNeedValue = 0;
-			for(int i = 0; i < (int)GameManager.CARRER_MAX_TOPIC; i++)
+			for(int i = 0; i < GameManager.CARRER_MAX_TOPIC; i++)
 			{
 				for(int j = 0; j < GameManager.careerModeLevel[i]; j++)
 				{
@@ -823,7 +823,7 @@ public class MotorGameLogic : MonoBehaviour
 					}
 				}
 			}
-			for(int j = (int)GameManager.CARRER_MAX_TOPIC -1; j >-1; j--)
+			for(int j = GameManager.CARRER_MAX_TOPIC -1; j >-1; j--)
 			{
 				if(tempNeedValue >= GameManager.careerTopicUnlockNeedValue[j])
 				{
@@ -843,9 +843,9 @@ public class MotorGameLogic : MonoBehaviour
 		UIFinsihButtonContinueBtn.setEnable(true);
 		if(GameMode.GetCurrentGameMode() == GameMode.GAMEMODE.CAREER)
 		{
-			if(GameManager.currentLevel+1 > GameData.ReadLevelUnlock((int)GameManager.currentTopic))
+			if(GameManager.currentLevel+1 > GameData.ReadLevelUnlock(GameManager.currentTopic))
 			{
-				if(GameManager.currentLevel == GameManager.careerModeLevel[((int)GameManager.currentTopic)] -1)
+				if(GameManager.currentLevel == GameManager.careerModeLevel[GameManager.currentTopic] -1)
 				{
 					if(GameManager.currentTopic + 1 > GameData.ReadTopicUnlock())
 					{
@@ -870,7 +870,7 @@ public class MotorGameLogic : MonoBehaviour
 		AudioController.playSound(AUDIO_NAME.GameOver);
 		if( finishGradeValue < 4)
 		{
-			finishGetConis += GameManager.rewardConis[(int)finishGradeValue];
+			finishGetConis += GameManager.rewardConis[finishGradeValue];
 		}
 		DeactiveGameInUI();
 		PauseUI.SetActiveRecursively(false);
@@ -932,11 +932,11 @@ public class MotorGameLogic : MonoBehaviour
 		else
 		{
 			AndroidManger.FlurrySend("RANK_"+finishGradeValue.ToString());
-			finishGetConis += GameManager.rewardConis[(int)finishGradeValue];
-			CheckUnlockLevel((int)finishGradeValue);
+			finishGetConis += GameManager.rewardConis[finishGradeValue];
+			CheckUnlockLevel(finishGradeValue);
 			ShowFailObject.SetActiveRecursively(false);
 			ShowCupObject.SetActiveRecursively(true);
-			ShowCupObject.guiTexture.texture = CupTypeTexture[(int)finishGradeValue];
+			ShowCupObject.guiTexture.texture = CupTypeTexture[finishGradeValue];
 			StartCoroutine(WaitForTimePlayAnimtion(0.5f, ShowCupObject));
 		}
 		CheckIsContinue();
@@ -1451,7 +1451,7 @@ public class MotorGameLogic : MonoBehaviour
 		if(GameMode.GetCurrentGameMode() == GameMode.GAMEMODE.CAREER)
 		{
 			GameManager.mainState = 1;
-			if(GameManager.currentLevel + 1 < GameManager.careerModeLevel[((int)GameManager.currentTopic)])
+			if(GameManager.currentLevel + 1 < GameManager.careerModeLevel[GameManager.currentTopic])
 			{
 				GameManager.currentLevel += 1;
 			}
