@@ -354,15 +354,14 @@ public class MotorGameLogic : MonoBehaviour
 	
 	public void SetCarRaceProgress(int playerId, int currentLap, int currentPoint, float distance,float showdistance )
 	{
-		int motorId = currentMotorToRank[playerId];
-		int index = motorRaceData[motorId].alreadyRecordTimeLap;
+		int rank = currentMotorToRank[playerId];
 		
-		motorRaceData[motorId].distance = distance;          
-		motorRaceData[motorId].currentLap = currentLap;
-		motorRaceData[motorId].currentPoint = currentPoint;
+		motorRaceData[rank].distance = distance;          
+		motorRaceData[rank].currentLap = currentLap;
+		motorRaceData[rank].currentPoint = currentPoint;
 		
 	
-		motorRaceData[motorId].alreadyRecordTimeLap =motorRaceData[motorId].alreadyRecordTimeLap<currentLap? currentLap:motorRaceData[motorId].alreadyRecordTimeLap;
+		motorRaceData[rank].alreadyRecordTimeLap =motorRaceData[rank].alreadyRecordTimeLap<currentLap? currentLap:motorRaceData[rank].alreadyRecordTimeLap;
 		
 		Array.Sort(motorRaceData, 0, GameManager.numPlayers);
 		
@@ -377,37 +376,37 @@ public class MotorGameLogic : MonoBehaviour
 		{
 			if(currentLap > GameManager.lapNum - 1)
 			{
-				motorId = currentMotorToRank[playerId];
+				rank = currentMotorToRank[playerId];
 				if(!GameManager.AllPlayer[playerId].isFinish)
 				{
 					GameManager.AllPlayer[playerId].finishTime = Time.realtimeSinceStartup - startTime;
 				}
 				GameManager.AllPlayer[playerId].isFinish = true;
-				GameManager.AllPlayer[playerId].rank = motorId;
+				GameManager.AllPlayer[playerId].rank = rank;
 				
 				GameManager.AllPlayer[playerId].motorBoatControlScripts.IsRaceFinish = true;
 				GameManager.AllPlayer[playerId].motorBoatControlScripts.isAI = true;
 				
 				// Recaculate Other players
-				motorRaceData[motorId].distance = distance - (GameManager.numPlayers - motorId)*100.0f;
+				motorRaceData[rank].distance = distance - (GameManager.numPlayers - rank)*100.0f;
 				
 				for(int i = 0; i < GameManager.numPlayers;i++)
 				{
-					motorId = currentMotorToRank[i]; 
+					rank = currentMotorToRank[i]; 
 					if(i == GameManager.myID)
 					{
-						finishGradeValue = motorId;
+						finishGradeValue = rank;
 					}
 					
 					GameManager.AllPlayer[i].isFinish = true;
-					GameManager.AllPlayer[i].rank = motorId;
-					GameManager.AllPlayer[i].finishTime = motorRaceData[motorId].showdistance;
+					GameManager.AllPlayer[i].rank = rank;
+					GameManager.AllPlayer[i].finishTime = motorRaceData[rank].showdistance;
 					
 					GameManager.AllPlayer[i].motorBoatControlScripts.IsRaceFinish = true;
 					GameManager.AllPlayer[i].motorBoatControlScripts.isAI = true;
 					
 					// Recaculate Other players
-					motorRaceData[motorId].distance = distance - (GameManager.numPlayers - motorId)*100.0f;
+					motorRaceData[rank].distance = distance - (GameManager.numPlayers - rank)*100.0f;
 				}
 				GameState.SetCurrentState(GameState.State.GAME_FINISH_BUFFER_STATE);
 			}
@@ -415,13 +414,13 @@ public class MotorGameLogic : MonoBehaviour
 		}
 		else if(RaceType.GetCurrentRaceType()==RaceType.RACETYPE.RACING_TYPE &&  currentLap > GameManager.lapNum-1 )
 		{
-			motorId = currentMotorToRank[playerId];
+			rank = currentMotorToRank[playerId];
 			GameManager.AllPlayer[playerId].motorBoatControlScripts.IsRaceFinish = true;
 			GameManager.AllPlayer[playerId].motorBoatControlScripts.isAI = true;
 			
 			// Recaculate Other players
-			motorRaceData[motorId].distance = distance - (GameManager.numPlayers - motorId)*100.0f;
-			motorRaceData[motorId].currentLap+=4+GameManager.numPlayers -motorId;
+			motorRaceData[rank].distance = distance - (GameManager.numPlayers - rank)*100.0f;
+			motorRaceData[rank].currentLap+=4+GameManager.numPlayers -rank;
 			
 			if(playerId==GameManager.myID)
 			{
