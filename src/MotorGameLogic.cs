@@ -120,8 +120,8 @@ public class MotorGameLogic : MonoBehaviour
 	public GameObject TimePoint;
 	private float remainTime = 50.0f;
 	private int stuntNum;
-	private int tempLap;
-	private float tempTime;
+	private int lastLap;
+	private float lapStartTime;
 
    	public GameObject propEffertObject;
 	public GameObject fpsCounter;
@@ -438,8 +438,8 @@ public class MotorGameLogic : MonoBehaviour
 		{
 			startTime = Time.time;
 		}
-		tempTime=startTime;
-		tempLap=0;
+		lapStartTime=startTime;
+		lastLap=0;
 		remainTime = 15.0f;
 		elimationNum=0;
 		
@@ -624,15 +624,15 @@ public class MotorGameLogic : MonoBehaviour
 				case RaceType.RACETYPE.TIME_TYPE:
 					ShowPlayTime(Time.time - startTime);
 				int playerLap=motorRaceData[currentMotorToRank[GameManager.myID]].currentLap;
-				if(tempLap<playerLap)
+				if(lastLap<playerLap)
 				{
-					if(Time.time-tempTime<playerBestTime)
+					if(Time.time-lapStartTime<playerBestTime)
 					{
-						playerBestTime=Time.time-tempTime;
+						playerBestTime=Time.time-lapStartTime;
 						ShowPlayBestTime(playerBestTime);
 					}
-					tempTime=Time.time;
-					tempLap=playerLap;
+					lapStartTime=Time.time;
+					lastLap=playerLap;
 					
 				}
 				if(playerLap >= GameManager.lapNum)
@@ -1251,11 +1251,11 @@ public class MotorGameLogic : MonoBehaviour
 	}
 	
 	GameObject UIWait;
-	void OpenDialog(int v)
+	void OpenDialog(int dialogType)
 	{
 		MainScenceManger.isNoResponse = true;
 		MySingleTouchPointButton.isDialogState = true;
-		GameManager.dialogType = v;
+		GameManager.dialogType = dialogType;
 		if(UIWait == null)
 		{
 			UIWait = Instantiate(Resources.Load("UIWait")) as GameObject;
@@ -1364,9 +1364,9 @@ public class MotorGameLogic : MonoBehaviour
 		}
 	}
 	
-	void DeactivePauseUI( bool isTrue)
+	void DeactivePauseUI( bool isUICameraActive)
 	{
-		UICamera.SetActiveRecursively(isTrue);
+		UICamera.SetActiveRecursively(isUICameraActive);
 		PauseUI.transform.localPosition = new Vector3(-1f, 0, 0);
 		PauseUI.SetActiveRecursively(false);
 	}
