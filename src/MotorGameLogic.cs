@@ -472,7 +472,7 @@ public class MotorGameLogic : MonoBehaviour
 		InitStartInfo();
 		AndroidManger.DisableFeatureView();
 		AudioController.playSound(AUDIO_NAME.Music_Menu);	
-		Screen.sleepTimeout=-1;
+		Screen.sleepTimeout=SleepTimeout.NeverSleep;
 		if(GameMode.GetCurrentGameMode() == GameMode.GAMEMODE.ONLINE)
 		{
 			GameState.SetCurrentState(GameState.State.GAMR_TIME_SYS_STATE);

@@ -615,6 +615,11 @@ namespace UnityEngine
 		public static int sleepTimeout;
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	public static class Resources
 	{
 		// No art is shipped: each load is a blank placeholder of that name, outside the scene as an asset is.
